@@ -16,15 +16,16 @@ using System.IO.Compression;
 
 class VELNONEX : Form
 {
-    const string Host = "203.0.113.10";
+    static readonly string Host = Environment.GetEnvironmentVariable("VELNONEX_HOST") ?? "203.0.113.10";
     const string Port = "27437";
     const string Discord = "https://discord.gg/EXAMPLE";
-    const string InstallUrl = "https://downloads.example/samp-install.exe";
+    static readonly string Downloads = Environment.GetEnvironmentVariable("VELNONEX_DOWNLOADS") ?? "https://downloads.example";
+    static readonly string InstallUrl = Downloads + "/samp-install.exe";
     const string InstallHash = "550321da5b10c472bc719bca2c0df74b240f80eff828079eb5253598fe112ae3";
     const int IntroPopupMs = 420;
     const int IntroFadeMs = 2500;
-    const string GameUrl = "https://downloads.example/velnonex-game.zip";
-    const string MetadataUrl = "https://downloads.example/velnonex-game.zip.manifest.txt";
+    static readonly string GameUrl = Downloads + "/velnonex-game.zip";
+    static readonly string MetadataUrl = Downloads + "/velnonex-game.zip.manifest.txt";
 
     TextBox nick = new TextBox();
     TextBox folder = new TextBox();
