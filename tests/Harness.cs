@@ -14,7 +14,6 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 // Makes the launcher as Main does, in a fresh data folder, and answers its message boxes and dialogs from a timer.
-[Collection("launcher")]
 public abstract class Harness : IDisposable
 {
     public static readonly string Root = FindRoot(AppDomain.CurrentDomain.BaseDirectory);
@@ -49,6 +48,7 @@ public abstract class Harness : IDisposable
         watcher.Stop();
         if (Form != null && !Form.IsDisposed) { Set("installing", false); Form.Close(); Form.Dispose(); }
         Registry.CurrentUser.DeleteSubKeyTree("Software\\SAMP", false);
+        Directory.Delete(Data, true);
     }
 
     static string FindRoot(string dir) { return Directory.Exists(Path.Combine(dir, "stubs")) ? dir : FindRoot(Path.GetDirectoryName(dir.TrimEnd('/'))); }
@@ -119,7 +119,7 @@ public sealed class Downloads : IDisposable
         Thread.Sleep(1500);
     }
 
-    public void Dispose() { server.Kill(); server.WaitForExit(); }
+    public void Dispose() { server.Kill(); server.WaitForExit(); Directory.Delete(Folder, true); }
 }
 
 [CollectionDefinition("launcher")]
