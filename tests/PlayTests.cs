@@ -7,14 +7,21 @@ using Xunit;
 [Collection("launcher")]
 public class PlayTests : Harness
 {
-    [Fact]
-    public void PlayStartsSampConnectedToTheServerAndRemembersTheNameAndFolder()
+    // Starts the launcher on a ready game folder, types the nick and clicks JOGAR AGORA; returns the folder.
+    string PlayAs(string nick)
     {
         string game = GameFolder(Path.Combine(Data, "gta"), true);
         WriteConfig("", game);
         Make();
-        Get<TextBox>("nick").Text = "Jogador_1";
+        Get<TextBox>("nick").Text = nick;
         Click("JOGAR AGORA");
+        return game;
+    }
+
+    [Fact]
+    public void PlayStartsSampConnectedToTheServerAndRemembersTheNameAndFolder()
+    {
+        string game = PlayAs("Jogador_1");
         Assert.Empty(Messages);
         Assert.Equal("SA-MP iniciado. Confira a conexao no jogo.", Text("status"));
         string recorded = Path.Combine(game, "samp-args.txt");
@@ -31,11 +38,7 @@ public class PlayTests : Harness
     [Fact]
     public void PlayRefusesANickWithASpace()
     {
-        string game = GameFolder(Path.Combine(Data, "gta"), true);
-        WriteConfig("", game);
-        Make();
-        Get<TextBox>("nick").Text = "Jogador 1";
-        Click("JOGAR AGORA");
+        string game = PlayAs("Jogador 1");
         Assert.Equal("Digite um nome SA-MP valido (3 a 24 caracteres, sem espacos).", Messages.Single());
         System.Threading.Thread.Sleep(1000);
         Assert.False(File.Exists(Path.Combine(game, "samp-args.txt")));
